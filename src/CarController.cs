@@ -167,9 +167,8 @@ public class CarController : MonoBehaviour
             }
         }
 
-        // There is no m_CarIsGoing check here, so Checkpoint can fire even after a crash or
-        // running out of fuel.
-        if (col.gameObject.tag == "Checkpoint")
+        // The m_CarIsGoing check keeps Checkpoint from firing after a crash or running out of fuel.
+        if (col.gameObject.tag == "Checkpoint" && m_CarIsGoing)
         {
             m_CarIsGoing = false;
 

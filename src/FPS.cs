@@ -16,8 +16,10 @@ public class FPS : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Shows a whole-number frame rate from the smoothed frame time, to steady the number.
-        m_TextField.text = ((int)(1f / Time.smoothDeltaTime)).ToString();
+        // Shows a whole-number frame rate from the smoothed frame time, to steady the number. While
+        // paused that time is zero, so the last reading stays.
+        if (Time.smoothDeltaTime > 0)
+            m_TextField.text = ((int)(1f / Time.smoothDeltaTime)).ToString();
 
         
     }

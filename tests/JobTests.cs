@@ -116,6 +116,8 @@ public class JobTests
         Assert.Equal(150 - 300 * CarController.s_RPM / 20000f, Angle("Tachometer Arrow"), 3);
         Assert.Equal(13 - 26 * CarController.s_Fuel, Angle("FuelMeter Arrow"), 3);
         Assert.InRange(int.Parse(Get<Text>("FPS").text), 59, 60);
+        Do("key Escape", "frames 2");
+        Assert.InRange(int.Parse(Get<Text>("FPS").text), 59, 60);
     }
 
     [Fact]
@@ -167,10 +169,11 @@ public class JobTests
         int crashes = 0;
         Action count = () => crashes++;
         CarController.Crush += count;
-        Do(ToGameplay, "touch Ground", "touch Ground");
+        Assert.DoesNotContain("gameComplete", Do(ToGameplay, "touch Ground", "touch Ground", "touch Checkpoint"));
         CarController.Crush -= count;
         Assert.Equal(1, crashes);
         Assert.True(GameObject.Find("Crush").activeSelf);
+        Assert.False(GameObject.Find("Complete").activeSelf);
         Assert.False(GameObject.Find("Navigation").activeSelf);
     }
 
