@@ -19,7 +19,9 @@ public class FPS : MonoBehaviour
         // Shows a whole-number frame rate from the smoothed frame time, to steady the number. While
         // paused that time is zero, so the last reading stays.
         if (Time.smoothDeltaTime > 0)
+        {
             m_TextField.text = ((int)(1f / Time.smoothDeltaTime)).ToString();
+        }
 
         
     }
