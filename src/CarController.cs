@@ -9,7 +9,7 @@ public class CarController : MonoBehaviour
     [SerializeField]
     private WheelCollider[] m_WheelColliders = new WheelCollider[4];
 
-    private float m_CurrentSterringAngle = 0;
+    private float m_CurrentSteeringAngle = 0;
     private float m_CurrentTorque = 0;
     private float m_CurrentBreakTorque = 0;
 
@@ -67,7 +67,7 @@ public class CarController : MonoBehaviour
 
     private void GetInputSteering()
     {
-        m_CurrentSterringAngle = m_MaxSteeringAngle * SteeringWheel.s_SteerAmount;
+        m_CurrentSteeringAngle = m_MaxSteeringAngle * SteeringWheel.s_SteerAmount;
     }
 
     private void GetInputAcceleration()
@@ -95,7 +95,7 @@ public class CarController : MonoBehaviour
 
     private void SteerWheels()
     {
-        m_WheelColliders[1].steerAngle = m_WheelColliders[0].steerAngle = m_CurrentSterringAngle;
+        m_WheelColliders[1].steerAngle = m_WheelColliders[0].steerAngle = m_CurrentSteeringAngle;
     }
 
     private void ApplyTorque()
