@@ -9,7 +9,7 @@ public class SteeringWheel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
     /// The centre is taken once at Start, so a wheel that moves later would steer around a stale
     /// point.
     /// </summary>
-    private RectTransform m_RectTransofrm;
+    private RectTransform m_RectTransform;
     private Vector2 m_CenterPosition;
     private Vector2 m_StartVector;
     private Vector2 m_EndVector;
@@ -22,8 +22,8 @@ public class SteeringWheel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
     // Use this for initialization
     private void Start()
     {
-        m_RectTransofrm = GetComponent<RectTransform>();
-        m_CenterPosition = m_RectTransofrm.position;
+        m_RectTransform = GetComponent<RectTransform>();
+        m_CenterPosition = m_RectTransform.position;
     }
 
     private void Update()
@@ -36,7 +36,7 @@ public class SteeringWheel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
             m_CurrentSteeringAngle = Mathf.Lerp(m_CurrentSteeringAngle, 0, _newSteerAngle);
         }
 
-        m_RectTransofrm.rotation = Quaternion.Euler(0, 0, m_CurrentSteeringAngle);
+        m_RectTransform.rotation = Quaternion.Euler(0, 0, m_CurrentSteeringAngle);
 
         // A full ±360 degree turn of the wheel maps to ∓1. Its sign is flipped because a
         // clockwise, negative z rotation means steering right.
