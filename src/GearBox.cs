@@ -9,7 +9,7 @@ public class GearBox : MonoBehaviour, IPointerDownHandler
     [SerializeField]
     private Sprite m_GeardReverseImage;
 
-    private Image m_SpriteRenderer;
+    private Image m_Image;
 
     /// <summary>
     /// Toggles between 1 for drive and -1 for reverse. Being static, it keeps its value across
@@ -20,7 +20,7 @@ public class GearBox : MonoBehaviour, IPointerDownHandler
     // Use this for initialization
     private void Start()
     {
-        m_SpriteRenderer = GetComponent<Image>();
+        m_Image = GetComponent<Image>();
         SetSprite();
     }
 
@@ -32,6 +32,6 @@ public class GearBox : MonoBehaviour, IPointerDownHandler
 
     private void SetSprite()
     {
-        m_SpriteRenderer.sprite = s_Gear == 1 ? m_GeardDriveImage : m_GeardReverseImage;
+        m_Image.sprite = s_Gear == 1 ? m_GeardDriveImage : m_GeardReverseImage;
     }
 }
