@@ -9,7 +9,7 @@ public class Gas : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     private bool m_IsButtonDown;
 
     private float m_TorqueAcceleration = 1;
-    private float m_TorqueDecceleration = 1000;
+    private float m_TorqueDeceleration = 1000;
 
     void Update()
     {
@@ -21,7 +21,7 @@ public class Gas : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         }
         else
         {
-            s_GasAmount = Mathf.Lerp(s_GasAmount, 0, m_TorqueDecceleration * Time.deltaTime);
+            s_GasAmount = Mathf.Lerp(s_GasAmount, 0, m_TorqueDeceleration * Time.deltaTime);
         }
     }
 
