@@ -32,8 +32,8 @@ public class SteeringWheel : MonoBehaviour, IBeginDragHandler, IEndDragHandler, 
         {
             // When released, the wheel returns to centre faster the faster the truck goes, and
             // stays put when the truck is stopped.
-            float _newSteerAngle = CarController.s_Speed * m_SteerBackFactor * Time.deltaTime;
-            m_CurrentSteeringAngle = Mathf.Lerp(m_CurrentSteeringAngle, 0, _newSteerAngle);
+            float _steerBackAmount = CarController.s_Speed * m_SteerBackFactor * Time.deltaTime;
+            m_CurrentSteeringAngle = Mathf.Lerp(m_CurrentSteeringAngle, 0, _steerBackAmount);
         }
 
         m_RectTransform.rotation = Quaternion.Euler(0, 0, m_CurrentSteeringAngle);
